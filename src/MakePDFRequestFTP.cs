@@ -74,7 +74,7 @@ namespace MakePDFRequestFTP
             
 
                 //Get the status of the FTP operation
-                Debug.WriteLine("Append status: {0}", response.StatusDescription);
+                Debug.WriteLine(String.Format("Append status: {0}", response.StatusDescription));
 
                 //close the connection
                 response.Close();
