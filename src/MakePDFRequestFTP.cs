@@ -51,9 +51,9 @@ namespace MakePDFRequestFTP
                 int bytesRead = 0;
 
                 //Open the local file as a FileStream
-                FileStream fs = File.OpenRead(sFileName);
+                using FileStream fs = File.OpenRead(sFileName);
                 //open the FTP stream to write
-                Stream stream = request.GetRequestStream();
+                using Stream stream = request.GetRequestStream();
                 do
                 {
                     // Read returns 0 only at end of file, so the loop ends there; the final Write

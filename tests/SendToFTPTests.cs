@@ -71,6 +71,8 @@ namespace MakePDFRequestFTPTests
             Assert.False(MakePDFRequestFTP.MakePDFRequestFTP.SendToFTP(file, url + "/in"));
             File.WriteAllText(file, "text");
             Assert.False(MakePDFRequestFTP.MakePDFRequestFTP.SendToFTP(file, url + "/missing"));
+            // The failed upload must not leave the local file open.
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }
     }
 }
