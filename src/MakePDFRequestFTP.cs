@@ -31,7 +31,6 @@ namespace MakePDFRequestFTP
                 //initialise the usual settings
                 Uri u = new Uri(sFullFTPURL);
 
-                string localfile = sFileName;
                 FtpWebRequest request = (FtpWebRequest)WebRequest.Create(u);
 
                 //open the stream to the desintion file of FTP server using the STOR FTP method
