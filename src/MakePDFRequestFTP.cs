@@ -57,7 +57,7 @@ namespace MakePDFRequestFTP
                 {
                     // Read returns 0 only at end of file, so the loop ends there; the final Write
                     // of zero bytes sends nothing.
-                    bytesRead = fs.Read(buffer, 0, 2048);
+                    bytesRead = fs.Read(buffer, 0, buffer.Length);
                     stream.Write(buffer, 0, bytesRead);
                     totalBytes = totalBytes + bytesRead;
                 } while (bytesRead != 0);
