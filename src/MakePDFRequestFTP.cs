@@ -40,10 +40,10 @@ namespace MakePDFRequestFTP
                 using (StreamReader sourceStream = new StreamReader(sFileName))
                 {
                     // The file is decoded as text and re-encoded as UTF-8 just to measure length.
-                    byte[] data1 = System.Text.Encoding.UTF8.GetBytes(sourceStream.ReadToEnd());
+                    byte[] data = Encoding.UTF8.GetBytes(sourceStream.ReadToEnd());
                     // This count can differ from the file's byte size and is not used for the
                     // upload.
-                    length = data1.Length;
+                    length = data.Length;
                 }
                 byte[] buffer = new byte[2048];
                 int totalBytes = 0;
