@@ -33,7 +33,7 @@ namespace MakePDFRequestFTP
 
                 FtpWebRequest request = (FtpWebRequest)WebRequest.Create(u);
 
-                //open the stream to the desintion file of FTP server using the STOR FTP method
+                //open the stream to the destination file of FTP server using the STOR FTP method
                 request.Method = WebRequestMethods.Ftp.UploadFile;
 
                 int length = 100;
